@@ -93,7 +93,7 @@ namespace LiteBlog.Controllers
             var result = AuthorComponent.ValidateUser(model.Name, model.Password);
 
             //if password is correct
-            if (result == MethodResult.VALIDATION_SUCCESS) {
+            if (result == MethodResult.LoginSuccess) {
                 result = AuthorComponent.ChangePassword(model.Name, model.Password, model.NewPassword);
             }
 
@@ -165,7 +165,7 @@ namespace LiteBlog.Controllers
 		public ActionResult Login(LoginModel model)
 		{
 			var result = AuthorComponent.ValidateUser(model.Name, model.Password);
-			if (result == MethodResult.VALIDATION_SUCCESS)
+			if (result == MethodResult.LoginSuccess)
 			{
                 AuthenticationHelper.SignIn(model.Name);
 			}

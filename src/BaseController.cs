@@ -227,6 +227,46 @@ namespace LiteBlog.Controllers {
                     resultModel.Result = false;
                     resultModel.Message = message;
                     break;
+                case MethodResult.LoginSuccess:
+                case MethodResult.SaveSettingsSuccess:
+                case MethodResult.BackupSuccessful:
+                    resultModel.Result = true;
+                    resultModel.Message = message;
+                    break;
+                case MethodResult.LoginFailure:
+                case MethodResult.BackupFailed:
+                    resultModel.Result = false;
+                    resultModel.Message = message;
+                    break;
+                case MethodResult.CreateSuccess:
+                case MethodResult.UpdateSuccess:
+                case MethodResult.DeleteSuccess:
+                case MethodResult.ChangePasswordSuccess:
+                case MethodResult.PrimarySuccess:
+                case MethodResult.UnlockSuccess:
+                case MethodResult.DisableSuccess:
+                case MethodResult.EnableSuccess:
+                case MethodResult.ApproveSuccess:
+                case MethodResult.MultipleApproveSuccess:
+                case MethodResult.RejectSuccess:
+                case MethodResult.MultipleRejectSuccess:
+                case MethodResult.MultipleDeleteSuccess:
+                case MethodResult.PostSaved:
+                case MethodResult.PageSaved:
+                case MethodResult.PublishSuccess:
+                case MethodResult.UnpublishSuccess:
+                    resultModel.Result = true;
+                    resultModel.Message = string.Format(message, values);
+                    break;
+                case MethodResult.DuplicateId:
+                case MethodResult.DuplicateName:
+                case MethodResult.DuplicateEmail:
+                case MethodResult.Failure:
+                case MethodResult.NotFound:
+                case MethodResult.PrimaryRecord:
+                    resultModel.Result = false;
+                    resultModel.Message = string.Format(message, values);
+                    break;
 			}
 			return resultModel;
 		}

@@ -27,7 +27,7 @@ namespace LiteBlog.Controllers {
             foreach (string scId in ids) {
                 _commentComponent.Approve(scId);
             }
-            var methodResult = ids.Length > 1 ? MethodResult.UpdateCommentsSuccess : MethodResult.UpdateCommentSuccess;
+            var methodResult = ids.Length > 1 ? MethodResult.MultipleApproveSuccess : MethodResult.ApproveSuccess;
             var resultModel = this.GetResultModel(methodResult, new string[] { string.Empty });
             return this.Json(resultModel, System.Web.Mvc.JsonRequestBehavior.AllowGet);
         }
@@ -39,7 +39,7 @@ namespace LiteBlog.Controllers {
             foreach (string scId in ids) {
                 _commentComponent.Reject(scId);
             }
-            var methodResult = ids.Length > 1 ? MethodResult.SpamCommentsSuccess : MethodResult.SpamCommentSuccess;
+            var methodResult = ids.Length > 1 ? MethodResult.MultipleRejectSuccess : MethodResult.RejectSuccess;
             var resultModel = this.GetResultModel(methodResult, new string[] { string.Empty });
             return this.Json(resultModel, System.Web.Mvc.JsonRequestBehavior.AllowGet);
         }
@@ -63,7 +63,7 @@ namespace LiteBlog.Controllers {
             foreach (string scId in ids) {
                 this._commentComponent.Delete(scId);
             }
-            var methodResult = ids.Length > 1 ? MethodResult.DeleteCommentsSuccess : MethodResult.DeleteCommentSuccess;
+            var methodResult = ids.Length > 1 ? MethodResult.MultipleDeleteSuccess : MethodResult.DeleteSuccess;
             var resultModel = this.GetResultModel(methodResult, new string[] { string.Empty });
             return this.Json(resultModel, System.Web.Mvc.JsonRequestBehavior.AllowGet);
         }

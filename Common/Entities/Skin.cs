@@ -1,0 +1,10 @@
+namespace LiteBlog.Common.Entities
+{
+    public enum Skin
+    {
+        Red,
+        Green,
+        Blue,
+        Gray
+    }
+}

@@ -1,0 +1,21 @@
+namespace LiteBlog.Common.Enums
+{
+    public enum FeedType
+    {
+        Atom,
+        RSS
+    }
+
+    public enum SettingType
+    {
+        Background
+    }
+
+    public enum SiteMapType
+    {
+        PageSitemap,
+        PostSitemap,
+        CategorySitemap,
+        AuthorSitemap
+    }
+}
