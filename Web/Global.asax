@@ -1,0 +1,1 @@
+<%@ Application Inherits="LiteBlog.Web.MvcApplication" Language="C#" %>

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LiteBlog.Tests
+{
+    /// <summary>A browser of the running site (test.sh starts it at SITE_URL).</summary>
+    public class Site
+    {
+        public static readonly Uri BaseUrl = new Uri(Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8081/");
+
+        private readonly HttpClient _client;
+
+        public Site(string userAgent = null)
+        {
+            _client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = BaseUrl };
+            if (userAgent != null)
+            {
+                _client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
+            }
+        }
+
+        public HttpResponseMessage Response { get; private set; }
+
+        public string Get(string path)
+        {
+            Response = _client.GetAsync(path).Result;
+            return Response.Content.ReadAsStringAsync().Result;
+        }
+
+        public string Post(string path, params string[] fields)
+        {
+            var form = new List<KeyValuePair<string, string>>();
+            for (var i = 0; i < fields.Length; i += 2)
+            {
+                form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            }
+            Response = _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+            return Response.Content.ReadAsStringAsync().Result;
+        }
+    }
+}
