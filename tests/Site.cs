@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.IO;
 using System.Net.Http;
+using LiteBlog.Components;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,6 +27,12 @@ namespace LiteBlog.Tests
         }
 
         public HttpResponseMessage Response { get; private set; }
+
+        /// <summary>Points the components at a new, empty data folder (for tests that call them directly).</summary>
+        public static void UseNewDataFolder()
+        {
+            ConfigComp.DataFolder = Path.Combine(Path.GetTempPath(), "blog-tests", Guid.NewGuid().ToString("N"));
+        }
 
         public string Get(string path)
         {
