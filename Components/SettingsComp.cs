@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Web;
 using LiteBlog.Common.Components;
 using LiteBlog.Common.Entities;
@@ -11,6 +13,13 @@ namespace LiteBlog.Components
     public class SettingsComp : ISettingsComp
     {
         private const string Name = "settings";
+
+        /// <summary>The devices of &lt;DataFolder&gt;/wurfl.xml, read once; null without the file.</summary>
+        private static readonly Lazy<IWURFLManager> WurflManager = new Lazy<IWURFLManager>(() =>
+        {
+            var path = Path.Combine(ConfigComp.DataFolder, "wurfl.xml");
+            return File.Exists(path) ? WURFLManagerBuilder.Build(path) : null;
+        });
 
         public Settings Load()
         {
@@ -45,7 +54,7 @@ namespace LiteBlog.Components
 
         public IWURFLManager GetWurflManager()
         {
-            return null;
+            return WurflManager.Value;
         }
     }
 }
