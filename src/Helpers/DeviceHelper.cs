@@ -79,9 +79,7 @@ namespace LiteBlog.Controllers.Helpers
 				viewportWidth);
 
 			Logger.Log(details);
-			// The returned value is the maximum image height, not the width the method's name
-			// gives.
-			return imageHeight;
+			return imageWidth;
 		}
 	}
 }
