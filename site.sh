@@ -10,7 +10,7 @@ PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}
 BACKUP_PORT=${BACKUP_PORT:-8090}
 RUN=$(pwd)/.run/$PORT
-[ -n "${NO_BUILD:-}" ] || dotnet build Web/Web.csproj -nologo -v q
+[ -n "${NO_BUILD:-}" ] || { dotnet build Web/Web.csproj -nologo -v q && dotnet build stubs/BackupServer/BackupServer.csproj -nologo -v q; }
 mkdir -p "$RUN/tmp" "$WEB/App_Data"
 cat > "$RUN/nginx.conf" <<CONF
 daemon off;
@@ -45,6 +45,8 @@ export TMPDIR=$RUN/tmp MONO_SHARED_DIR=$RUN/tmp
 fastcgi-mono-server4 /applications=/:"$WEB"/ /socket=tcp:127.0.0.1:$FASTCGI_PORT > "$RUN/mono.log" 2>&1 &
 pids+=($!)
 nginx -c "$RUN/nginx.conf" -p "$RUN" &
+pids+=($!)
+mono stubs/BackupServer/bin/Debug/net48/BackupServer.exe "$BACKUP_PORT" "$RUN/backups" > "$RUN/backup.log" 2>&1 &
 pids+=($!)
 echo "Blog on http://127.0.0.1:$PORT/ (logs in $RUN); Ctrl-C stops it."
 wait -n

@@ -6,6 +6,7 @@ cd "$(dirname "$0")"
 export PORT=${TEST_PORT:-8081} FASTCGI_PORT=${TEST_FASTCGI_PORT:-9001} BACKUP_PORT=${TEST_BACKUP_PORT:-8091}
 dotnet build Web/Web.csproj -nologo -v q
 dotnet build tests/Tests.csproj -nologo -v q
+dotnet build stubs/BackupServer/BackupServer.csproj -nologo -v q
 WEB=.run/test-web
 rm -rf "$WEB" && mkdir -p "$WEB/App_Data"
 cp -r Web/bin Web/Views Web/Global.asax Web/Web.config "$WEB"/
