@@ -34,6 +34,13 @@ namespace LiteBlog.Tests
             ConfigComp.DataFolder = Path.Combine(Path.GetTempPath(), "blog-tests", Guid.NewGuid().ToString("N"));
         }
 
+        /// <summary>Signs in as the admin author, whom the first visit to /Admin creates.</summary>
+        public void SignIn()
+        {
+            Get("Admin");
+            Post("Admin/Login", "Name", "admin", "Password", "admin");
+        }
+
         public string Get(string path)
         {
             Response = _client.GetAsync(path).Result;
