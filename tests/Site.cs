@@ -47,13 +47,6 @@ namespace LiteBlog.Tests
             return Response.Content.ReadAsStringAsync().Result;
         }
 
-        /// <summary>Signs in as the primary author (created by the first visit to /Admin).</summary>
-        public void SignIn()
-        {
-            Get("Admin");
-            Post("Admin/Login", "Name", "admin", "Password", "admin");
-        }
-
         public string Post(string path, params string[] fields)
         {
             var form = new List<KeyValuePair<string, string>>();
