@@ -29,8 +29,15 @@ namespace LiteBlog.Components
             return old == null ? MethodResult.PageSaved : MethodResult.DuplicateId;
         }
 
+        /// <summary>Stores the page under olid; it keeps its published state, and its body when none is posted (as from the list).</summary>
         public MethodResult Update(string olid, Page page)
         {
+            var old = Get(olid);
+            if (old != null)
+            {
+                page.Body = page.Body ?? old.Body;
+                page.Published = old.Published;
+            }
             Put(olid, page);
             return MethodResult.UpdateSuccess;
         }
