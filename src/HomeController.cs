@@ -101,9 +101,7 @@ namespace LiteBlog.Controllers
 			
 			var settings = GetSettings();
 			var countPerPage = settings.PostCount;
-			// A page past the end is clamped below, but model.Page keeps the requested number.
 			page = page ?? 1;
-			model.Page = page.Value;
 			// This is ceiling division: 11 posts at 5 per page gives 2 + 1 = 3 pages. A PostCount
 			// of zero throws here.
 			model.PageCount = ((count / countPerPage) + ((count % countPerPage) == 0 ? 0 : 1));
@@ -114,6 +112,7 @@ namespace LiteBlog.Controllers
 			}
 
 			page = Math.Min(page.Value, model.PageCount);
+			model.Page = page.Value;
 			var posts = new List<Post>();
 			if (ids != null && count > 0)
 			{
