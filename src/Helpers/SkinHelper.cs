@@ -146,7 +146,7 @@ namespace LiteBlog.Controllers.Helpers
 		/// </summary>
 		internal static string GetSkin()
 		{
-			var skin = DefaultSkin;
+			string skin = null;
 			
 			if (HttpContext.Current != null)
 			{
@@ -161,14 +161,12 @@ namespace LiteBlog.Controllers.Helpers
 				}
 			}
 
-			// Only an empty or null cookie value gets here, since without a cookie the value is
-			// still Green; the application value can itself be null.
 			if (HttpContext.Current != null && string.IsNullOrEmpty(skin))
 			{
 				skin = (string)HttpContext.Current.Application[SkinAppVarName];
 			}
 
-			return skin;
+			return string.IsNullOrEmpty(skin) ? DefaultSkin : skin;
 		}
 	}
 }
