@@ -57,8 +57,7 @@ namespace LiteBlog.Tests
             var link = Json(site.Get("Settings/Update"), "AccessLink");
             Assert.StartsWith(Service + "/authorize?", link);
             var back = Follow(link).AbsoluteUri;
-            site.Get(back.Replace("state=", "state=x"));
-            Assert.NotEqual(HttpStatusCode.Found, site.Response.StatusCode);
+            Assert.Contains("something went wrong", site.Get(back.Replace("state=", "state=x")));
             site.Get(back);
             Assert.Equal("/Settings/Update", site.Response.Headers.Location.OriginalString);
             var page = site.Get("Settings/Update");
