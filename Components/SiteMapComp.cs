@@ -25,13 +25,13 @@ namespace LiteBlog.Components
                 switch (type)
                 {
                     case SiteMapType.PageSitemap:
-                        paths = Store.Load<List<Page>>("pages").Where(p => p.Published).Select(p => "Page/Index/" + Uri.EscapeDataString(p.FileId)).ToList();
+                        paths = new PageComp().GetPagesInHeaderMenu().Select(p => "Page/Index/" + Uri.EscapeDataString(p.FileId)).ToList();
                         break;
                     case SiteMapType.PostSitemap:
                         paths = new BlogComp().GetPublished().Select(p => "Post/Index/" + p.FileID).ToList();
                         break;
                     case SiteMapType.CategorySitemap:
-                        paths = Store.Load<List<Category>>("categories").Select(c => "Category/Index/" + Uri.EscapeDataString(c.CatID)).ToList();
+                        paths = new CategoryComp().Get().Select(c => "Category/Index/" + Uri.EscapeDataString(c.CatID)).ToList();
                         break;
                     case SiteMapType.AuthorSitemap:
                         paths.Add(string.Empty);

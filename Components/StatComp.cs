@@ -44,7 +44,7 @@ namespace LiteBlog.Components
                 var visit = stat.PageVisits.Find(v => v.FileID == id);
                 if (visit == null)
                 {
-                    var post = Store.Load<List<PostInfo>>("posts").Find(p => p.FileID == id);
+                    var post = new BlogComp().Get(id);
                     visit = new PageVisit { FileID = id, Title = post != null ? post.Title : id };
                     stat.PageVisits.Add(visit);
                 }

@@ -15,7 +15,7 @@ namespace LiteBlog.Components
 
         public override List<Tag> Get()
         {
-            var posts = Store.Load<List<PostInfo>>("posts").Where(p => !DraftPost.IsDraft(p.FileID)).ToList();
+            var posts = new BlogComp().GetPublished();
             var tags = base.Get();
             tags.ForEach(t => t.Count = posts.Count(p => p.Tags.Contains(t.TagId)));
             return tags;
