@@ -90,6 +90,7 @@ namespace LiteBlog.Controllers
             return Json(resultModel);
         }
         [HttpPost]
+        [Authorize]
         [Resolve("DocumentComponent")]
         public ActionResult Upload()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -68,8 +69,12 @@ namespace LiteBlog.Tests
         public async Task UploadedBackgroundShowsOnTheBlog()
         {
             var site = new Site();
-            var upload = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 71, 73, 70 }), "file", "back.gif" } };
-            var answer = await new HttpClient().PostAsync(new Uri(Site.BaseUrl, "Settings/Upload"), upload);
+            Func<HttpContent> upload = () => new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 71, 73, 70 }), "file", "back.gif" } };
+            var anonymous = await new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }).PostAsync(new Uri(Site.BaseUrl, "Settings/Upload"), upload());
+            Assert.Equal(HttpStatusCode.Found, anonymous.StatusCode);
+            var admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = Site.BaseUrl };
+            await admin.PostAsync("Admin/Login", new FormUrlEncodedContent(new Dictionary<string, string> { { "Name", "admin" }, { "Password", "admin" } }));
+            var answer = await admin.PostAsync("Settings/Upload", upload());
             var path = (await answer.Content.ReadAsStringAsync()).Trim('"');
             try
             {
