@@ -16,7 +16,7 @@ namespace LiteBlog.Controllers
     public class SettingsController :
         BaseController, ISettingsController
     {
-        private static readonly string StateString = "Any state";
+        private static readonly string StateKey = "BackupState";
 
         public SettingsController(
             IBackupComp backupComp,
@@ -55,7 +55,8 @@ namespace LiteBlog.Controllers
             dynamic accessLinkJson = string.Empty;
             if (string.IsNullOrEmpty(model.AccessToken))
             {
-                accessLinkJson = BackupComponent.GetRegisterUrl(RedirectUrl, StateString);
+                Session[StateKey] = Guid.NewGuid().ToString("N");
+                accessLinkJson = BackupComponent.GetRegisterUrl(RedirectUrl, (string)Session[StateKey]);
             }
             dynamic backupLinkJson = Url.Action("Backup");
             dynamic generateJson = Url.Action("Generate");
@@ -115,8 +116,9 @@ namespace LiteBlog.Controllers
         [Resolve("BackupComponent")]
         public ActionResult GetAccessCode(string code, string state)
         {
-            if (state == StateString)
+            if (state != null && state == (string)Session[StateKey])
             {
+                Session.Remove(StateKey);
                 BackupComponent.GetAndSaveAccessToken(RedirectUrl, code);
                 return RedirectToAction("Update");
             }

@@ -57,6 +57,10 @@ namespace LiteBlog.Tests
             var link = Json(site.Get("Settings/Update"), "AccessLink");
             Assert.StartsWith(Service + "/authorize?", link);
             var back = Follow(link).AbsoluteUri;
+            var other = new Site();
+            other.SignIn();
+            other.Get("Settings/Update");
+            Assert.Contains("something went wrong", other.Get(back));
             Assert.Contains("something went wrong", site.Get(back.Replace("state=", "state=x")));
             site.Get(back);
             Assert.Equal("/Settings/Update", site.Response.Headers.Location.OriginalString);
