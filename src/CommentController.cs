@@ -76,7 +76,10 @@ namespace LiteBlog.Controllers {
         [System.Web.Mvc.ValidateInputAttribute(false)]
         public override System.Web.Mvc.ActionResult Update(string olid, Comment model) {
             DateTime time;
-            DateTime.TryParseExact(model.FormattedTime, ConfigComp.DateFormat, null, DateTimeStyles.None, out time);
+            if (!DateTime.TryParseExact(model.FormattedTime, ConfigComp.DateFormat, null, DateTimeStyles.None, out time)) {
+                var stored = _commentComponent.Get(olid);
+                time = stored != null ? stored.Time : time;
+            }
             model.Time = time;
             return base.Update(olid, model);
         }

@@ -90,7 +90,7 @@ namespace LiteBlog.Controllers
 		{
 			var entity = _component.Get(id);
 			var result = _component.Delete(id);
-			var resultModel = GetResultModel(result, GetMessageParams(entity));
+			var resultModel = GetResultModel(result, entity != null ? GetMessageParams(entity) : new string[] { string.Empty, string.Empty });
 			return Json(resultModel, JsonRequestBehavior.AllowGet);
 		}
 
