@@ -22,6 +22,8 @@ namespace LiteBlog.Controllers {
         #region Comment methods
         [Filters.AjaxExceptionFilter]
         [System.Web.Mvc.AuthorizeAttribute]
+        [System.Web.Mvc.HttpPostAttribute]
+        [System.Web.Mvc.ValidateAntiForgeryTokenAttribute]
         public System.Web.Mvc.ActionResult Approve(string id) {
             string[] ids = id.Split(',');
             foreach (string scId in ids) {
@@ -34,6 +36,8 @@ namespace LiteBlog.Controllers {
 
         [System.Web.Mvc.AuthorizeAttribute]
         [Filters.AjaxExceptionFilter]
+        [System.Web.Mvc.HttpPostAttribute]
+        [System.Web.Mvc.ValidateAntiForgeryTokenAttribute]
         public System.Web.Mvc.ActionResult Reject(string id) {
             string[] ids = id.Split(',');
             foreach (string scId in ids) {

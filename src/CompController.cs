@@ -85,7 +85,7 @@ namespace LiteBlog.Controllers
 		/// </summary>
 		/// <param name="id">The id of the entity to delete</param>
 		/// <returns>Returns a json result indicating wether the entity has been deleted</returns>
-		[Authorize, AjaxExceptionFilter]
+		[Authorize, HttpPost, ValidateAntiForgeryToken, AjaxExceptionFilter]
         public virtual ActionResult Delete(U id)
 		{
 			var entity = _component.Get(id);

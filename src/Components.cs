@@ -35,6 +35,8 @@ namespace LiteBlog.Controllers {
         #region Author methods
         [System.Web.Mvc.AuthorizeAttribute]
         [Filters.AjaxExceptionFilter]
+        [System.Web.Mvc.HttpPostAttribute]
+        [System.Web.Mvc.ValidateAntiForgeryTokenAttribute]
         public System.Web.Mvc.ActionResult Unlock(string id) {
             var result = _authorComponent.Unlock(id);
             Models.ResultModel resultModel = this.GetResultModel(result, new string[] { id });
@@ -43,6 +45,8 @@ namespace LiteBlog.Controllers {
 
         [Filters.AjaxExceptionFilter]
         [System.Web.Mvc.AuthorizeAttribute]
+        [System.Web.Mvc.HttpPostAttribute]
+        [System.Web.Mvc.ValidateAntiForgeryTokenAttribute]
         public System.Web.Mvc.ActionResult MakePrimary(string id) {
             var result = _authorComponent.MakePrimary(id);
             Models.ResultModel resultModel = this.GetResultModel(result, new string[] { id });
@@ -51,6 +55,8 @@ namespace LiteBlog.Controllers {
 
         [System.Web.Mvc.AuthorizeAttribute]
         [Filters.AjaxExceptionFilter]
+        [System.Web.Mvc.HttpPostAttribute]
+        [System.Web.Mvc.ValidateAntiForgeryTokenAttribute]
         public System.Web.Mvc.ActionResult Disable(string id, bool enable = false) {
             var result = _authorComponent.Disable(id, enable);
             Models.ResultModel resultModel = this.GetResultModel(result, new string[] { id });

@@ -178,7 +178,8 @@ namespace LiteBlog.Controllers
         }
 
         [Authorize]
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Unpublish(string id, string title)
         {
             string newId;
@@ -208,7 +209,8 @@ namespace LiteBlog.Controllers
         [Resolve("PostComponent")]
         [Resolve("DocumentComponent")]
         [AjaxExceptionFilter]
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         [Authorize]
         public ActionResult DeleteAttachment(string id, string fileId)
         {

@@ -68,15 +68,20 @@ namespace LiteBlog.Tests
             Assert.Contains("Username already exists", site.Post("Author/Create", "ID", id, "Name", id, "Email", "other@blog.example"));
             Assert.Contains("Author updated", site.Post("Author/Update", "olid", id, "ID", id, "Name", "Renamed", "Email", id + "@blog.example"));
             Assert.Contains("value=\"Renamed\"", site.Get("Author/Manage"));
-            Assert.Contains("disabled successfully", site.Get("Author/Disable/" + id));
-            Assert.Contains("enabled successfully", site.Get("Author/Disable/" + id + "?enable=true"));
-            Assert.Contains("unlocked successfully", site.Get("Author/Unlock/" + id));
-            Assert.Contains("admin is primary author", site.Get("Author/Delete/admin"));
-            Assert.Contains("admin is primary author", site.Get("Author/Disable/admin"));
-            Assert.Contains("Password set to primary", site.Get("Author/MakePrimary/" + id));
-            Assert.Contains(id + " is primary author", site.Get("Author/Delete/" + id));
-            site.Get("Author/MakePrimary/admin");
-            Assert.Contains("deleted successfully", site.Get("Author/Delete/" + id));
+            foreach (var action in new[] { "Disable", "MakePrimary" })
+            {
+                site.Get("Author/" + action + "/" + id);
+            }
+            Assert.Contains("logged in successfully", new Site().Post("Admin/Login", "Name", id, "Password", id));
+            Assert.Contains("disabled successfully", site.PostWithToken("Author/Disable/" + id));
+            Assert.Contains("enabled successfully", site.PostWithToken("Author/Disable/" + id + "?enable=true"));
+            Assert.Contains("unlocked successfully", site.PostWithToken("Author/Unlock/" + id));
+            Assert.Contains("admin is primary author", site.PostWithToken("Author/Delete/admin"));
+            Assert.Contains("admin is primary author", site.PostWithToken("Author/Disable/admin"));
+            Assert.Contains("Password set to primary", site.PostWithToken("Author/MakePrimary/" + id));
+            Assert.Contains(id + " is primary author", site.PostWithToken("Author/Delete/" + id));
+            site.PostWithToken("Author/MakePrimary/admin");
+            Assert.Contains("deleted successfully", site.PostWithToken("Author/Delete/" + id));
         }
     }
 }

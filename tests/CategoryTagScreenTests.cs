@@ -29,10 +29,14 @@ namespace LiteBlog.Tests
             Assert.True(widget.IndexOf("Category/Index/" + b) < widget.IndexOf("Category/Index/" + a));
 
             var draft = Regex.Match(_site.Post("Post/Save", "Title", "Uses " + a, "CatID", a, "Time", "2024-01-01"), "\"Data\":\"([^\"]+)\"").Groups[1].Value;
-            Assert.Contains("Category deletion failed", _site.Get("Category/Delete/" + a));
-            _site.Get("Post/Delete/" + draft);
-            Assert.Contains("Category deleted", _site.Get("Category/Delete/" + a));
-            _site.Get("Category/Delete/" + b);
+            Assert.Contains("Category deletion failed", _site.PostWithToken("Category/Delete/" + a));
+            _site.PostWithToken("Post/Delete/" + draft);
+            // A link followed, or a post without the page's token, deletes nothing.
+            Assert.Contains("Page not found", _site.Get("Category/Delete/" + a));
+            Assert.Contains("anti-forgery", _site.Post("Category/Delete/" + a));
+            Assert.Contains("value=\"" + a + "\"", _site.Get("Category/Manage"));
+            Assert.Contains("Category deleted", _site.PostWithToken("Category/Delete/" + a));
+            _site.PostWithToken("Category/Delete/" + b);
             Assert.DoesNotContain(a, _site.Get("Category/Manage"));
         }
 
@@ -45,7 +49,7 @@ namespace LiteBlog.Tests
             Assert.Contains("Tag name already exists", _site.Post("Tag/Create", "TagId", t + "2", "Name", t));
             Assert.Contains("Tag updated", _site.Post("Tag/Update", "olid", t, "TagId", t, "Name", t + "x"));
             Assert.Contains("value=\"" + t + "x\"", _site.Get("Tag/Manage"));
-            Assert.Contains("Tag deleted", _site.Get("Tag/Delete/" + t));
+            Assert.Contains("Tag deleted", _site.PostWithToken("Tag/Delete/" + t));
             Assert.DoesNotContain(t, _site.Get("Tag/Manage"));
         }
 

@@ -43,12 +43,17 @@ namespace LiteBlog.Tests
             var manage = _admin.Get("Comment/Manage");
             Assert.Matches(one + "\" />[^<]*<a[^>]*>[^<]*</a>\\s*01-Feb-2020 03:04 PM", manage);
             Assert.Contains("Edited " + _post, manage);
-            Assert.Contains("Comment approved successfully", _admin.Get("Comment/Approve/" + one));
-            Assert.Contains("Comment rejected successfully", _admin.Get("Comment/Reject/" + one));
-            Assert.Contains("Comment deleted successfully", _admin.Get("Comment/Delete/" + one));
-            Assert.Contains("Comments approved successfully.", _admin.Get("Comment/Approve?id=" + two + "," + three));
-            Assert.Contains("Comments rejected successfully.", _admin.Get("Comment/Reject?id=" + two + "," + three));
-            Assert.Contains("Comments deleted successfully.", _admin.Get("Comment/Delete?id=" + two + "," + three));
+            foreach (var action in new[] { "Approve", "Reject", "Delete" })
+            {
+                _admin.Get("Comment/" + action + "/" + one);
+            }
+            Assert.Matches(one + "\" />[^<]*<a[^>]*>[^<]*</a>\\s*[^<]* waiting", _admin.Get("Comment/Manage"));
+            Assert.Contains("Comment approved successfully", _admin.PostWithToken("Comment/Approve/" + one));
+            Assert.Contains("Comment rejected successfully", _admin.PostWithToken("Comment/Reject/" + one));
+            Assert.Contains("Comment deleted successfully", _admin.PostWithToken("Comment/Delete/" + one));
+            Assert.Contains("Comments approved successfully.", _admin.PostWithToken("Comment/Approve?id=" + two + "," + three));
+            Assert.Contains("Comments rejected successfully.", _admin.PostWithToken("Comment/Reject?id=" + two + "," + three));
+            Assert.Contains("Comments deleted successfully.", _admin.PostWithToken("Comment/Delete?id=" + two + "," + three));
             Assert.DoesNotContain(_post, _admin.Get("Comment/Manage"));
         }
 
@@ -58,8 +63,8 @@ namespace LiteBlog.Tests
             var shown = Comment("Shown");
             var rejected = Comment("Rejected");
             Comment("Waiting");
-            _admin.Get("Comment/Approve/" + shown);
-            _admin.Get("Comment/Reject/" + rejected);
+            _admin.PostWithToken("Comment/Approve/" + shown);
+            _admin.PostWithToken("Comment/Reject/" + rejected);
             foreach (var page in new[] { "Post/Index/" + _post, "Comment/Recent", "" })
             {
                 var html = _reader.Get(page);

@@ -60,7 +60,7 @@ namespace LiteBlog.Tests
             }
             finally
             {
-                ids.ForEach(id => site.Get("Post/Delete/" + id));
+                ids.ForEach(id => site.PostWithToken("Post/Delete/" + id));
                 Restore(site, zone);
             }
         }

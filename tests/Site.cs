@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.IO;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using LiteBlog.Components;
 using Xunit;
 
@@ -45,6 +46,13 @@ namespace LiteBlog.Tests
         {
             Response = _client.GetAsync(path).Result;
             return Response.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>Posts to an action that asks for the anti-forgery token, as the admin pages' links do.</summary>
+        public string PostWithToken(string path)
+        {
+            var token = Regex.Match(Get("Category/Manage"), "name=\"__RequestVerificationToken\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+            return Post(path, "__RequestVerificationToken", token);
         }
 
         public string Post(string path, params string[] fields)

@@ -43,9 +43,11 @@ namespace LiteBlog.Tests
             var id = Data(_site.Post("Post/Publish", "DraftID", draft, "Title", title, "Time", "01/02/2020"));
             Assert.Contains("Post/Index/" + id, _site.Get("Post/Manage"));
             Assert.Contains(title, _site.Get("Post/Compose/" + id));
-            var unpublished = _site.Get("Post/Unpublish?id=" + id + "&title=" + title);
+            _site.Get("Post/Unpublish?id=" + id + "&title=" + title);
+            Assert.DoesNotContain("Post not found", new Site(ReadingScreenTests.Desktop).Get("Post/Index/" + id));
+            var unpublished = _site.PostWithToken("Post/Unpublish?id=" + id + "&title=" + title);
             Assert.Contains("unpublished", unpublished);
-            Assert.Contains("deleted", _site.Get("Post/Delete/" + Data(unpublished)));
+            Assert.Contains("deleted", _site.PostWithToken("Post/Delete/" + Data(unpublished)));
             Assert.DoesNotContain(title, _site.Get("Post/Manage"));
         }
 
@@ -61,10 +63,10 @@ namespace LiteBlog.Tests
             Assert.Equal("one", client.GetStringAsync("Documents/" + a).Result);
 
             var draft = Data(_site.Post("Post/Save", "Title", "Files", "Time", "01/02/2020", "Documents", a, "Documents", b));
-            _site.Get("Post/DeleteAttachment?id=" + a + "&fileId=" + draft);
+            _site.PostWithToken("Post/DeleteAttachment?id=" + a + "&fileId=" + draft);
             Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("Documents/" + a).Result.StatusCode);
             Assert.DoesNotContain(a, _site.Get("Post/Compose/" + draft));
-            _site.Get("Post/Delete/" + draft);
+            _site.PostWithToken("Post/Delete/" + draft);
             Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("Documents/" + b).Result.StatusCode);
         }
 
@@ -100,7 +102,7 @@ namespace LiteBlog.Tests
             Assert.Contains("updated", _site.Post("Page/Update", "olid", id, "FileId", id, "Title", "Renamed " + id));
             Assert.Contains("Renamed " + id, _site.Get("Page/Manage"));
             Assert.Contains(body, _site.Get("Page/Preview/" + id));
-            Assert.Contains("deleted", _site.Get("Page/Delete/" + id));
+            Assert.Contains("deleted", _site.PostWithToken("Page/Delete/" + id));
             Assert.DoesNotContain(id, _site.Get("Page/Manage"));
         }
 

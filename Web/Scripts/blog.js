@@ -1,6 +1,7 @@
 // Sends the forms and links marked data-ajax by XHR and shows the JSON answer's Message and Errors in
 // #message. data-reload reloads the page after a good answer; data-done="name" hands the answer to
-// window.name(json, element) instead; data-confirm asks first; data-method="POST" posts a link.
+// window.name(json, element) instead; data-confirm asks first; data-method="POST" posts a link, with the
+// page's anti-forgery token when it has one.
 (function () {
     function show(json) {
         var box = document.getElementById('message');
@@ -34,6 +35,9 @@
         if (!link) return;
         e.preventDefault();
         if (link.hasAttribute('data-confirm') && !confirm(link.getAttribute('data-confirm'))) return;
-        send(link.getAttribute('data-method') || 'GET', link.href, null, link);
+        var method = link.getAttribute('data-method') || 'GET', body = null;
+        var token = document.querySelector('input[name=__RequestVerificationToken]');
+        if (method == 'POST') { body = new FormData(); if (token) body.append(token.name, token.value); }
+        send(method, link.href, body, link);
     });
 })();
