@@ -55,8 +55,9 @@ namespace LiteBlog.Controllers
             dynamic accessLinkJson = string.Empty;
             if (string.IsNullOrEmpty(model.AccessToken))
             {
-                Session[StateKey] = Guid.NewGuid().ToString("N");
-                accessLinkJson = BackupComponent.GetRegisterUrl(RedirectUrl, (string)Session[StateKey]);
+                var state = Guid.NewGuid().ToString("N");
+                Session[StateKey] = state;
+                accessLinkJson = BackupComponent.GetRegisterUrl(RedirectUrl, state);
             }
             dynamic backupLinkJson = Url.Action("Backup");
             dynamic generateJson = Url.Action("Generate");

@@ -35,9 +35,11 @@
         if (!link) return;
         e.preventDefault();
         if (link.hasAttribute('data-confirm') && !confirm(link.getAttribute('data-confirm'))) return;
-        var method = link.getAttribute('data-method') || 'GET', body = null;
-        var token = document.querySelector('input[name=__RequestVerificationToken]');
-        if (method == 'POST') { body = new FormData(); if (token) body.append(token.name, token.value); }
+        var method = link.getAttribute('data-method') || 'GET', body = null, token;
+        if (method == 'POST') {
+            body = new FormData();
+            if ((token = document.querySelector('input[name=__RequestVerificationToken]'))) body.append(token.name, token.value);
+        }
         send(method, link.href, body, link);
     });
 })();
