@@ -71,7 +71,7 @@ namespace LiteBlog.Controllers {
             Common.Entities.Settings settings = base.GetSettings();
             int postCount = settings.PostCount;
             postCollectionModel.PageCount = list.Count / postCount + ((list.Count % postCount != 0) ? 1 : 0);
-            page = new int?(Math.Min(page ?? 1, postCollectionModel.PageCount));
+            page = Math.Min(page ?? 1, postCollectionModel.PageCount);
             int skipCount = (page.Value - 1) * postCount;
             List<Common.Entities.Post> list2 = new List<Common.Entities.Post>();
             foreach (Common.Entities.PostInfo postInfo in list.Skip(skipCount).Take(postCount)) {

@@ -209,7 +209,7 @@ namespace LiteBlog.Controllers {
         Common.Entities.Settings settings = base.GetSettings();
         int postCount = settings.PostCount;
         postCollectionModel.PageCount = posts.Count / postCount + ((posts.Count % postCount != 0) ? 1 : 0);
-        page = new int?(Math.Min(page ?? 1, postCollectionModel.PageCount));
+        page = Math.Min(page ?? 1, postCollectionModel.PageCount);
         int skipCount = (page.Value - 1) * postCount;
         List<Common.Entities.Post> list = new List<Common.Entities.Post>();
         foreach (Common.Entities.PostInfo postInfo in posts.Skip(skipCount).Take(postCount)) {
