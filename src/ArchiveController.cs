@@ -144,10 +144,10 @@ namespace LiteBlog.Controllers {
             var filteredPosts = new List<Post>();
             //Gets the published posts from the repository according the post info id
 			if (postInfos != null && postInfos.Count > 0) {
-                foreach (var post in postInfos.Skip(currentPosts).Take(postCount)) {
-                    var value = this.PostComponent.Load(post.FileID);
-                    DisplayHelper.SetDisplayTime(value);
-                    filteredPosts.Add(value);
+                foreach (var postInfo in postInfos.Skip(currentPosts).Take(postCount)) {
+                    var post = this.PostComponent.Load(postInfo.FileID);
+                    DisplayHelper.SetDisplayTime(post);
+                    filteredPosts.Add(post);
                 }
 			}
 

@@ -66,20 +66,20 @@ namespace LiteBlog.Controllers {
         [Filters.PageExceptionFilter]
         [Filters.CrawlerFilterForPosts(Order = 2)]
         public System.Web.Mvc.ActionResult Index(string id, int? page) {
-            List<PostInfo> list = this.BlogComponent.GetPostsByCategory(id);
+            List<PostInfo> posts = this.BlogComponent.GetPostsByCategory(id);
             Models.PostCollectionModel postCollectionModel = new Models.PostCollectionModel();
             Common.Entities.Settings settings = base.GetSettings();
             int postCount = settings.PostCount;
-            postCollectionModel.PageCount = list.Count / postCount + ((list.Count % postCount != 0) ? 1 : 0);
+            postCollectionModel.PageCount = posts.Count / postCount + ((posts.Count % postCount != 0) ? 1 : 0);
             page = Math.Min(page ?? 1, postCollectionModel.PageCount);
             int skipCount = (page.Value - 1) * postCount;
-            List<Common.Entities.Post> list2 = new List<Common.Entities.Post>();
-            foreach (Common.Entities.PostInfo postInfo in list.Skip(skipCount).Take(postCount)) {
+            List<Common.Entities.Post> list = new List<Common.Entities.Post>();
+            foreach (Common.Entities.PostInfo postInfo in posts.Skip(skipCount).Take(postCount)) {
                 Common.Entities.Post post = this.PostComponent.Load(postInfo.FileID);
                 Helpers.DisplayHelper.SetDisplayTime(post);
-                list2.Add(post);
+                list.Add(post);
             }
-            postCollectionModel.PostCollection = list2;
+            postCollectionModel.PostCollection = list;
             postCollectionModel.Page = page.Value;
             postCollectionModel.FilterId = id;
             postCollectionModel.FilterName = base.RouteData.Values["categoryName"].ToString();

@@ -89,14 +89,14 @@ namespace LiteBlog.Controllers
 		[HttpGet]
 		public ActionResult Index(int? page)
 		{
-			var ids = BlogComponent.GetPublished();
+			var postInfos = BlogComponent.GetPublished();
 
 			var model = new PostCollectionModel();
 			var count = 0;
 
-			if (ids != null)
+			if (postInfos != null)
 			{
-				count = ids.Count;
+				count = postInfos.Count;
 			}
 			
 			var settings = GetSettings();
@@ -114,13 +114,13 @@ namespace LiteBlog.Controllers
 			page = Math.Min(page.Value, model.PageCount);
 			model.Page = page.Value;
 			var posts = new List<Post>();
-			if (ids != null && count > 0)
+			if (postInfos != null && count > 0)
 			{
-				// For example page 3 at 5 per page skips 10 ids and loads the next 5.
+				// For example page 3 at 5 per page skips 10 posts and loads the next 5.
 				var skip = (page.Value - 1) * countPerPage;
-				foreach (var id in ids.Skip(skip).Take(countPerPage))
+				foreach (var postInfo in postInfos.Skip(skip).Take(countPerPage))
 				{
-					var post = PostComponent.Load(id.FileID);
+					var post = PostComponent.Load(postInfo.FileID);
 					DisplayHelper.SetDisplayTime(post);
 					posts.Add(post);
 				}
