@@ -250,33 +250,33 @@ namespace LiteBlog.Controllers {
         }
 
         public System.Web.Mvc.ActionResult Widget() {
-            List<Tag> tag = this.TagComponent.Get();
+            List<Tag> tags = this.TagComponent.Get();
             int min = 0;
             int intervalCount = 30;
-            if (tag.Any()) {
-                while (tag.Count((Tag t) => t.Count > min) > intervalCount) {
+            if (tags.Any()) {
+                while (tags.Count((Tag t) => t.Count > min) > intervalCount) {
                     min++;
                 }
-                int max = tag.Max((Tag t) => t.Count);
+                int max = tags.Max((Tag t) => t.Count);
                 int interval1 = (max - min) / 5;
                 int interval2 = (max - min) * 3 / 5;
                 int interval3 = (max - min) * 9 / 10;
-                foreach (Tag t2 in tag) {
-                    if (t2.Count > min && t2.Count <= min + interval1) {
-                        t2.Class = "small";
+                foreach (Tag tag in tags) {
+                    if (tag.Count > min && tag.Count <= min + interval1) {
+                        tag.Class = "small";
                     }
-                    if (t2.Count > min + interval1 && t2.Count <= min + interval2) {
-                        t2.Class = "medium";
+                    if (tag.Count > min + interval1 && tag.Count <= min + interval2) {
+                        tag.Class = "medium";
                     }
-                    if (t2.Count > min + interval2 && t2.Count <= min + interval3) {
-                        t2.Class = "large";
+                    if (tag.Count > min + interval2 && tag.Count <= min + interval3) {
+                        tag.Class = "large";
                     }
-                    if (t2.Count > min + interval3 && t2.Count <= max) {
-                        t2.Class = "larger";
+                    if (tag.Count > min + interval3 && tag.Count <= max) {
+                        tag.Class = "larger";
                     }
                 }
             }
-            return base.PartialView(from t in tag
+            return base.PartialView(from t in tags
                                     where t.Count > min
                                     select t);
         }
