@@ -45,7 +45,7 @@ namespace LiteBlog.Controllers
         {
             var model = SettingsComponent.Load();
             var serializer = new JavaScriptSerializer();
-            dynamic timeSonesJson = from tzi in TimeZoneInfo.GetSystemTimeZones()
+            dynamic timeZonesJson = from tzi in TimeZoneInfo.GetSystemTimeZones()
                                     select new ListOptionModel(tzi.Id, tzi.DisplayName);
             dynamic skinJson = from s in Enum.GetNames(typeof(Skin))
                                select new ListOptionModel(s, s);
@@ -64,7 +64,7 @@ namespace LiteBlog.Controllers
             ViewBag.Json = serializer.Serialize(new 
             {
                 Model = model,
-                TimeZones = timeSonesJson,
+                TimeZones = timeZonesJson,
                 Skins = skinJson,
                 PublishTimes = publishJson,
                 AccessLink = accessLinkJson,
