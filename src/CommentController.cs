@@ -26,8 +26,8 @@ namespace LiteBlog.Controllers {
         [System.Web.Mvc.ValidateAntiForgeryTokenAttribute]
         public System.Web.Mvc.ActionResult Approve(string id) {
             string[] ids = id.Split(',');
-            foreach (string scId in ids) {
-                _commentComponent.Approve(scId);
+            foreach (string commentId in ids) {
+                _commentComponent.Approve(commentId);
             }
             var methodResult = ids.Length > 1 ? MethodResult.MultipleApproveSuccess : MethodResult.ApproveSuccess;
             var resultModel = this.GetResultModel(methodResult, new string[] { string.Empty });
@@ -40,8 +40,8 @@ namespace LiteBlog.Controllers {
         [System.Web.Mvc.ValidateAntiForgeryTokenAttribute]
         public System.Web.Mvc.ActionResult Reject(string id) {
             string[] ids = id.Split(',');
-            foreach (string scId in ids) {
-                _commentComponent.Reject(scId);
+            foreach (string commentId in ids) {
+                _commentComponent.Reject(commentId);
             }
             var methodResult = ids.Length > 1 ? MethodResult.MultipleRejectSuccess : MethodResult.RejectSuccess;
             var resultModel = this.GetResultModel(methodResult, new string[] { string.Empty });
@@ -64,8 +64,8 @@ namespace LiteBlog.Controllers {
 
         public override System.Web.Mvc.ActionResult Delete(string id) {
             string[] ids = id.Split(',');
-            foreach (string scId in ids) {
-                this._commentComponent.Delete(scId);
+            foreach (string commentId in ids) {
+                this._commentComponent.Delete(commentId);
             }
             var methodResult = ids.Length > 1 ? MethodResult.MultipleDeleteSuccess : MethodResult.DeleteSuccess;
             var resultModel = this.GetResultModel(methodResult, new string[] { string.Empty });
