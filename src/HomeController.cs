@@ -77,9 +77,7 @@ namespace LiteBlog.Controllers
 
 		public ActionResult Error()
 		{
-			var result = View("Error", GetSiteLayout());
-
-			return result;
+			return View("Error", GetSiteLayout());
 		}
 
 		[CrawlerFilterForPosts]
@@ -150,16 +148,14 @@ namespace LiteBlog.Controllers
 			// include it.
 			StatComponent.IncrementHits();
 			var stat = StatComponent.Load();
-			var result = PartialView(stat);
-			return result;
+			return PartialView(stat);
 		}
 
 		[Resolve("StatComponent")]
 		public ActionResult Statistics()
 		{
 			var stat = StatComponent.Load();
-			var result = View("Statistics", GetSiteLayout(), stat);
-			return result;
+			return View("Statistics", GetSiteLayout(), stat);
 		}
 
 		[Resolve("PageComponent")]
@@ -194,8 +190,7 @@ namespace LiteBlog.Controllers
 			var skinVariable = SkinHelper.GetSkin();
 			model.Skin = SkinHelper.GetSkinColor(skinVariable);			
 
-			var result = PartialView("TitleControl", model);
-			return result;
+			return PartialView("TitleControl", model);
 		}
 
 		/// <summary>

@@ -18,9 +18,7 @@ namespace LiteBlog.Controllers.Helpers
 			// The resource property must be named exactly like the enum value; a missing class or
 			// property throws NullReferenceException.
 			var resource = resourceType.GetProperty(result.ToString(), BindingFlags.Static | BindingFlags.NonPublic);
-			var message = (string)resource.GetValue(null, null);
-
-			return message;
+			return (string)resource.GetValue(null, null);
 		}
 	}
 }
