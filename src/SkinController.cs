@@ -64,10 +64,9 @@ namespace LiteBlog.Controllers
         private byte[] GetBytes(
             string commonStyleFile, string areaStyleFile, List<KeyValuePair<string, string>> variables)
         {
-            var s1 = GetString(commonStyleFile, variables);
-            var s2 = GetString(areaStyleFile, variables);
-            var style = s1 + s2;
-            return Encoding.UTF8.GetBytes(style);
+            var commonStyle = GetString(commonStyleFile, variables);
+            var areaStyle = GetString(areaStyleFile, variables);
+            return Encoding.UTF8.GetBytes(commonStyle + areaStyle);
         }
         private string GetString(
             string styleFile, List<KeyValuePair<string, string>> variables)
