@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using Xunit;
 
 namespace LiteBlog.Tests
@@ -66,16 +65,15 @@ namespace LiteBlog.Tests
         }
 
         [Fact]
-        public async Task UploadedBackgroundShowsOnTheBlog()
+        public void UploadedBackgroundShowsOnTheBlog()
         {
             var site = new Site();
             Func<HttpContent> upload = () => new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 71, 73, 70 }), "file", "back.gif" } };
-            var anonymous = await new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }).PostAsync(new Uri(Site.BaseUrl, "Settings/Upload"), upload());
-            Assert.Equal(HttpStatusCode.Found, anonymous.StatusCode);
-            var admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = Site.BaseUrl };
-            await admin.PostAsync("Admin/Login", new FormUrlEncodedContent(new Dictionary<string, string> { { "Name", "admin" }, { "Password", "admin" } }));
-            var answer = await admin.PostAsync("Settings/Upload", upload());
-            var path = (await answer.Content.ReadAsStringAsync()).Trim('"');
+            site.Post("Settings/Upload", upload());
+            Assert.Equal(HttpStatusCode.Found, site.Response.StatusCode);
+            var admin = new Site();
+            admin.SignIn();
+            var path = admin.Post("Settings/Upload", upload()).Trim('"');
             try
             {
                 Assert.Equal("GIF", site.Get(path));
@@ -83,8 +81,7 @@ namespace LiteBlog.Tests
             }
             finally
             {
-                site.SignIn();
-                Restore(site, Field(site.Get("Settings/Update"), "TimeZone"));
+                Restore(admin, Field(admin.Get("Settings/Update"), "TimeZone"));
             }
         }
 

@@ -62,7 +62,12 @@ namespace LiteBlog.Tests
             {
                 form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
             }
-            Response = _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+            return Post(path, new FormUrlEncodedContent(form));
+        }
+
+        public string Post(string path, HttpContent content)
+        {
+            Response = _client.PostAsync(path, content).Result;
             return Response.Content.ReadAsStringAsync().Result;
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -54,20 +53,20 @@ namespace LiteBlog.Tests
         [Fact]
         public void UploadedFilesAreAttachedAndRemoved()
         {
-            var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = Site.BaseUrl };
-            client.PostAsync("Admin/Login", new FormUrlEncodedContent(new Dictionary<string, string> { { "Name", "admin" }, { "Password", "admin" } })).Wait();
             string a = "a" + _id, b = "b" + _id;
             var files = new MultipartFormDataContent { { new StringContent("one"), "files", a }, { new StringContent("two"), "files", b } };
-            var paths = client.PostAsync("Post/Upload", files).Result.Content.ReadAsStringAsync().Result;
+            var paths = _site.Post("Post/Upload", files);
             Assert.Equal("[\"~/Documents/" + a + "\",\"~/Documents/" + b + "\"]", paths);
-            Assert.Equal("one", client.GetStringAsync("Documents/" + a).Result);
+            Assert.Equal("one", _site.Get("Documents/" + a));
 
             var draft = Data(_site.Post("Post/Save", "Title", "Files", "Time", "01/02/2020", "Documents", a, "Documents", b));
             _site.PostWithToken("Post/DeleteAttachment?id=" + a + "&fileId=" + draft);
-            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("Documents/" + a).Result.StatusCode);
+            _site.Get("Documents/" + a);
+            Assert.Equal(HttpStatusCode.NotFound, _site.Response.StatusCode);
             Assert.DoesNotContain(a, _site.Get("Post/Compose/" + draft));
             _site.PostWithToken("Post/Delete/" + draft);
-            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("Documents/" + b).Result.StatusCode);
+            _site.Get("Documents/" + b);
+            Assert.Equal(HttpStatusCode.NotFound, _site.Response.StatusCode);
         }
 
         [Fact]
